@@ -261,6 +261,12 @@ public class MicrogameHandlerBehavior : MonoBehaviour
 
         if (!microgameActive)
         {
+            // The overlay follows fadeAlpha on every intermission frame, so that the fade out
+            // after Retry shows too.
+            Color newColor = gameOverFade.color;
+            newColor.a = fadeAlpha;
+            gameOverFade.color = newColor;
+
             // Intermission time is frozen while the speed-up warning plays.
             if (intermissionCountingDown && !warning)
             {
@@ -324,9 +330,6 @@ public class MicrogameHandlerBehavior : MonoBehaviour
                             fadedIn = true;
                         }
 
-                        Color newColor = gameOverFade.color;
-                        newColor.a = fadeAlpha;
-                        gameOverFade.color = newColor;
                         return;
                     }
                 }

@@ -70,7 +70,7 @@ public class TilesMicrogameBehavior : MonoBehaviour
         {
             offset = 2f;
             // won flips on every press in either direction, so it is true after an odd number of
-            // presses.
+            // presses; each flip is handed on to the handler below.
             won = !won;
         }
         else if (Input.GetKeyDown(KeyCode.DownArrow))
@@ -79,5 +79,16 @@ public class TilesMicrogameBehavior : MonoBehaviour
             won = !won;
         }
         misalignedObject.transform.position = new Vector3(misalignedObject.transform.position.x, misalignedObject.transform.position.y + offset);
+        if (offset != 0 && microgameGetterBehavior.microgameHandlerBehavior)
+        {
+            if (won)
+            {
+                microgameGetterBehavior.microgameHandlerBehavior.Win();
+            }
+            else
+            {
+                microgameGetterBehavior.microgameHandlerBehavior.Lose();
+            }
+        }
     }
 }
