@@ -30,7 +30,7 @@ public static class Host
             Engine.ReleaseKeys();
             if (words.Length > 1 && words[0] == "click")
             {
-                var button = Find(line.Trim().Substring(6).Trim());
+                var button = Find(string.Join(" ", words.Skip(1)));
                 if (button)
                 {
                     button.SendMessage("OnClick");
