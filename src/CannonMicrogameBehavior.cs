@@ -5,7 +5,7 @@ public class CannonMicrogameBehavior : MonoBehaviour
     MicrogameGetterBehavior microgameGetterBehavior;
     public GameObject cannonPivot, cannon, cannonball, target;
     GameObject l_cannonBall;
-    bool fired;
+    bool fired, firePressed;
     public float speed = 0.01f, max = 90, min = -90;
     public float cannonballSpeed = 5;
     public Vector3 minTargetPosition, maxTargetPosition; 
@@ -31,7 +31,7 @@ public class CannonMicrogameBehavior : MonoBehaviour
             }
             l_cannonBall.transform.eulerAngles = new Vector3(l_cannonBall.transform.eulerAngles.x, l_cannonBall.transform.eulerAngles.y, l_cannonBall.transform.eulerAngles.z - 10f);
         }
-        if (Input.GetButtonDown("Action") && !fired)
+        if (firePressed && !fired)
         {
             fired = true;
             l_cannonBall = Instantiate(cannonball, cannon.transform.position, Quaternion.identity);
@@ -41,6 +41,11 @@ public class CannonMicrogameBehavior : MonoBehaviour
 
     void Update()
     {
+        // Read every frame and kept for the next physics step, which a frame may not have.
+        if (Input.GetButtonDown("Action"))
+        {
+            firePressed = true;
+        }
         cannonPivot.transform.eulerAngles = new Vector3(cannonPivot.transform.eulerAngles.x, cannonPivot.transform.eulerAngles.y, Mathf.Clamp(Mathf.DeltaAngle(0f, cannonPivot.transform.eulerAngles.z) + Input.GetAxisRaw("Vertical") * speed, min, max));
     }
 

@@ -159,6 +159,7 @@ public class MicrogameHandlerBehavior : MonoBehaviour
         winSource.pitch = BPM / 120;
         loseSource.pitch = BPM / 120;
         SceneManager.LoadScene("Intermission");
+        SceneManager.sceneLoaded -= TransitionIn;
         SceneManager.sceneLoaded += TransitionIn;
         InstructionText.GetComponent<TextMeshProUGUI>().text = "";
         Shuffle(microgameScenes);

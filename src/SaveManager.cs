@@ -33,7 +33,7 @@ class SaveManager
 
         foreach(List<object> save in store.save)
         {
-            if (save[0].ToString() == name && save[1].GetType() == typeof(T))
+            if (save[0].ToString() == name && save[1]?.GetType() == typeof(T))
             {
                 returning = (T)save[1];
                 break;
@@ -57,7 +57,7 @@ class SaveManager
         bool hasSet = false;
         foreach (List<object> save in store.save)
         {
-            if (save[0].ToString() == name && save[1].GetType() == typeof(T))
+            if (save[0].ToString() == name && save[1]?.GetType() == typeof(T))
             {
                 hasSet = true;
                 save[1] = saveObject;

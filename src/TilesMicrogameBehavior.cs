@@ -69,16 +69,14 @@ public class TilesMicrogameBehavior : MonoBehaviour
         if (Input.GetKeyDown(KeyCode.UpArrow))
         {
             offset = 2f;
-            // won flips on every press in either direction, so it is true after an odd number of
-            // presses; each flip is handed on to the handler below.
-            won = !won;
         }
         else if (Input.GetKeyDown(KeyCode.DownArrow))
         {
             offset = -2f;
-            won = !won;
         }
         misalignedObject.transform.position = new Vector3(misalignedObject.transform.position.x, misalignedObject.transform.position.y + offset);
+        // Won while the column stands at its own parity's height; each press hands the result on.
+        won = Mathf.Approximately(misalignedObject.transform.position.y, this.offset.y + misalignedPosition % 2 * oddOffset.y);
         if (offset != 0 && microgameGetterBehavior.microgameHandlerBehavior)
         {
             if (won)

@@ -85,6 +85,11 @@ namespace UnityEngine
         public static float Ceil(float f) => (float)Math.Ceiling(f);
 
         /// <summary>
+        /// Equal up to float rounding.
+        /// </summary>
+        public static bool Approximately(float a, float b) => Math.Abs(a - b) < 1e-6f * Math.Max(1, Math.Max(Math.Abs(a), Math.Abs(b)));
+
+        /// <summary>
         /// The shortest turn from current to target, in (-180, 180].
         /// </summary>
         public static float DeltaAngle(float current, float target)

@@ -42,6 +42,15 @@ public class GameTests
         Frames(1);
     }
 
+    /// <summary>
+    /// Presses the keys in a frame shorter than a physics step, so that no step runs in it.
+    /// </summary>
+    static void PressBetweenSteps(params string[] keys)
+    {
+        Engine.Step(Engine.FixedStep / 2, keys);
+        Frames(1);
+    }
+
     static bool Until(Func<bool> condition, int frames = 6000)
     {
         for (int i = 0; i < frames && !condition(); i++)
@@ -251,7 +260,7 @@ public class GameTests
         {
             Frames(1, delta > 0 ? "up" : "down");
         }
-        Press("space");
+        PressBetweenSteps("space");
         Assert.Equal(right ? "win" : "lose", Result());
     }
 
@@ -299,7 +308,7 @@ public class GameTests
         if (right)
         {
             Assert.True(Until(() => player.position.x >= -3));
-            Press("space");
+            PressBetweenSteps("space");
         }
         else
         {
