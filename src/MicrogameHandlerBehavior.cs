@@ -20,10 +20,10 @@ public class MicrogameHandlerBehavior : MonoBehaviour
 
     public AudioSource nextSource;
     public AudioSource loseSource;
-    public UnityEngine.AudioSource winSource;
-    public UnityEngine.AudioSource gameOverSource;
-    public UnityEngine.AudioSource voiceSource;
-    public UnityEngine.AudioSource speedUpSource;
+    public AudioSource winSource;
+    public AudioSource gameOverSource;
+    public AudioSource voiceSource;
+    public AudioSource speedUpSource;
 
     public GameObject transitionObject;
     public GameObject leftDoor;
@@ -39,7 +39,7 @@ public class MicrogameHandlerBehavior : MonoBehaviour
     public RuntimeAnimatorController loseAnim;
     public RuntimeAnimatorController neutralAnim;
 
-    private UnityEngine.AudioSource audioSource;
+    private AudioSource audioSource;
     private GameObject microgameSettingsObject;
 
     public string[] microgameScenes;
@@ -130,7 +130,7 @@ public class MicrogameHandlerBehavior : MonoBehaviour
     void Awake()
     {
         DontDestroyOnLoad(gameObject);
-        audioSource = GetComponent<UnityEngine.AudioSource>();
+        audioSource = GetComponent<AudioSource>();
         maxLives = lives;
         StartHandling();
     }
